@@ -132,7 +132,8 @@ namespace SolriTo.PinballEngine
 
 		/// <summary>
 		/// Moves the ball from contact to contact over the frame. An item that acted on the ball
-		/// is not tested again for it in the same frame.
+		/// is not tested again for it in the same frame. A ball caught between surfaces for more
+		/// than MAX_CONTACTS contacts stays where the last one left it.
 		/// </summary>
 		void MoveBall(Ball ball, float timeElapsed)
 		{
@@ -167,7 +168,10 @@ namespace SolriTo.PinballEngine
 				}
 
 				if (bestNormal == null)
+				{
+					ball.Position.Set(ball.Position + ball.Velocity * timeLeft);
 					break;
+				}
 
 				ball.Position.Set(ball.Position + ball.Velocity * (timeLeft * bestTime));
 				timeLeft -= timeLeft * bestTime;
@@ -183,8 +187,6 @@ namespace SolriTo.PinballEngine
 						ball.Velocity -= (normalSpeed > -restSpeed ? 1.0f : 1.0f + RESTITUTION) * normalSpeed * bestNormal;
 				}
 			}
-
-			ball.Position.Set(ball.Position + ball.Velocity * timeLeft);
 		}
 	}
 }
