@@ -1,7 +1,12 @@
 using System;
 using System.IO;
+using System.Collections;
 using System.Reflection;
 using System.Windows.Forms;
+using OpenTK.Audio.OpenAL;
+using SolriTo.Graphics;
+using SolriTo.Graphics.Math;
+using SolriTo.Graphics.Rendering;
 using SolriTo.PinballDemo;
 using SolriTo.PinballEngine;
 using Xunit;
@@ -37,6 +42,7 @@ namespace SolriTo.PinballDemo.Tests
 		public object this[string field]
 		{
 			get { return typeof(PinballForm).GetField(field, FLAGS).GetValue(Form); }
+			set { typeof(PinballForm).GetField(field, FLAGS).SetValue(Form, value); }
 		}
 
 		public Pinball Pinball
@@ -65,9 +71,12 @@ namespace SolriTo.PinballDemo.Tests
 			Up(key);
 		}
 
-		public void Redraw()
+		/// <summary>
+		/// Runs one of the form's private methods, e.g. RedrawScene.
+		/// </summary>
+		public void Call(string method)
 		{
-			Call(typeof(PinballForm), "RedrawScene");
+			Call(typeof(PinballForm), method);
 		}
 
 		/// <summary>
@@ -81,10 +90,51 @@ namespace SolriTo.PinballDemo.Tests
 			return time;
 		}
 
+		/// <summary>
+		/// Draws a frame as RedrawScene does, but keeps it in the back buffer to be read.
+		/// </summary>
+		public void Draw()
+		{
+			((IRenderDevice)this["m_device"]).Clear(System.Drawing.Color.Black);
+			Call((bool)this["m_menu"] ? "RedrawMenu" : "RedrawPinball");
+		}
+
 		public Ball Spawn()
 		{
 			((SpawnPoint)Pinball["Spawn01"]).Spawn();
 			return Pinball.Balls[0];
+		}
+
+		/// <summary>
+		/// Spawns a ball and puts it on the table at (x, z), resting on the floor, with a velocity.
+		/// </summary>
+		public Ball Place(float x, float z, Vector velocity)
+		{
+			Ball ball = Spawn();
+			ball.Position.Set(x, Floor(z) + 1.36f, z);
+			ball.Velocity = velocity;
+			return ball;
+		}
+
+		/// <summary>
+		/// Height of the table's floor at z.
+		/// </summary>
+		public static float Floor(float z)
+		{
+			return 20.2f - 0.0612f * z;
+		}
+
+		/// <summary>
+		/// The loaded sounds: name to OpenAL source.
+		/// </summary>
+		public static Hashtable Sounds
+		{
+			get { return (Hashtable)typeof(SoundPlayer).GetField("m_sources", FLAGS).GetValue(SoundPlayer.GetInstance()); }
+		}
+
+		public static ALSourceState SoundState(string name)
+		{
+			return AL.GetSourceState((int)Sounds[name]);
 		}
 
 		void Call(Type type, string method, params object[] arguments)
@@ -94,7 +144,8 @@ namespace SolriTo.PinballDemo.Tests
 
 		public void Dispose()
 		{
-			Form.Dispose();
+			if (!Form.IsDisposed)
+				Form.Dispose();
 		}
 	}
 }
