@@ -7,7 +7,6 @@ namespace SolriTo.Graphics.Modeling
 	/// </summary>
 	public class Material
 	{
-		string m_name = "";
 		float[] m_ambient = null;
 		float[] m_diffuse = null;
 		float[] m_specular = null;
@@ -15,20 +14,14 @@ namespace SolriTo.Graphics.Modeling
 		float m_shininess = 0.0f;
 		string m_textureFile = "";
 
-		public Material(string name, float[] ambient, float[] diffuse, float[] specular, float[] emissive, float shininess, string textureFile)
+		public Material(float[] ambient, float[] diffuse, float[] specular, float[] emissive, float shininess, string textureFile)
 		{
-			m_name = name;
 			m_ambient = ambient;
 			m_diffuse = diffuse;
 			m_specular = specular;
 			m_emissive = emissive;
 			m_shininess = shininess;
 			m_textureFile = textureFile;
-		}
-
-		public string Name
-		{
-			get { return m_name; }
 		}
 
 		public float[] Ambient

@@ -71,7 +71,7 @@ namespace SolriTo.Graphics.Modeling
 			{
 				// A mesh without a material gets a plain white one.
 				int materialIndex = (int)materialIndices[i];
-				meshArray[i].Material = materialIndex < 0 ? new Material("", Color(1), Color(1), Color(0), Color(0), 0, "") : materials[materialIndex];
+				meshArray[i].Material = materialIndex < 0 ? new Material(Color(1), Color(1), Color(0), Color(0), 0, "") : materials[materialIndex];
 			}
 
 			Model model = new Model(meshArray, bones);
@@ -111,7 +111,8 @@ namespace SolriTo.Graphics.Modeling
 
 		Material ReadMaterial()
 		{
-			string name = Split(ReadLine())[0];
+			// Name, not used
+			ReadLine();
 			float[] ambient = ParseFloats(ReadLine());
 			float[] diffuse = ParseFloats(ReadLine());
 			float[] specular = ParseFloats(ReadLine());
@@ -122,7 +123,7 @@ namespace SolriTo.Graphics.Modeling
 			string texture = Split(ReadLine())[0];
 			// Alpha map, not used
 			ReadLine();
-			return new Material(name, ambient, diffuse, specular, emissive, shininess, texture);
+			return new Material(ambient, diffuse, specular, emissive, shininess, texture);
 		}
 
 		Bone ReadBone(Bone[] bones, int index)
