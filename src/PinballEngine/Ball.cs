@@ -74,12 +74,7 @@ namespace SolriTo.PinballEngine
 		{
 			bool found = false;
 			foreach (Triangle triangle in mesh.Triangles)
-			{
-				Vector[] points = new Vector[3];
-				for (int i = 0; i < 3; i++)
-					points[i] = mesh.Vertices[triangle.Vertices[i]].TransformedPosition;
-				found |= CollideWithTriangle(points, frameTime, ref bestTime, ref bestNormal, ref bestPoint);
-			}
+				found |= CollideWithTriangle(mesh.GetTransformedPoints(triangle), frameTime, ref bestTime, ref bestNormal, ref bestPoint);
 			return found;
 		}
 

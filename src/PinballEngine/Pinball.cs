@@ -80,12 +80,7 @@ namespace SolriTo.PinballEngine
 				if (Array.IndexOf(m_nonCollidableMeshes, mesh.Name) >= 0)
 					continue;
 				foreach (Triangle triangle in mesh.Triangles)
-				{
-					Vector[] points = new Vector[3];
-					for (int i = 0; i < 3; i++)
-						points[i] = mesh.Vertices[triangle.Vertices[i]].TransformedPosition;
-					triangles.Add(points);
-				}
+					triangles.Add(mesh.GetTransformedPoints(triangle));
 			}
 			m_octree = new Octree(triangles);
 		}

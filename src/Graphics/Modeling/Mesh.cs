@@ -90,6 +90,17 @@ namespace SolriTo.Graphics.Modeling
 				m_transformedNormals[i].Set(m_model.GetSkinTransform(m_normalBones[i]).TransformNormal(m_normals[i]));
 		}
 
+		/// <summary>
+		/// World corners of a triangle in the current pose.
+		/// </summary>
+		public Vector[] GetTransformedPoints(Triangle triangle)
+		{
+			Vector[] points = new Vector[3];
+			for (int i = 0; i < 3; i++)
+				points[i] = m_vertices[triangle.Vertices[i]].TransformedPosition;
+			return points;
+		}
+
 		public void UpdateTextureCoordinates()
 		{
 			foreach (Vertex vertex in m_vertices)
