@@ -22,6 +22,8 @@ namespace SolriTo.PinballDemo.Tests
 	class Game : IDisposable
 	{
 		const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+		// A frame at 60 fps
+		public const float FRAME = 1.0f / 60.0f;
 
 		public PinballForm Form;
 
@@ -84,9 +86,17 @@ namespace SolriTo.PinballDemo.Tests
 		/// </summary>
 		public float Run(float seconds, Predicate<Pinball> until)
 		{
+			return Run(seconds, 0.005f, until);
+		}
+
+		/// <summary>
+		/// Plays the engine in frames of step seconds, stopping early when until (if any) holds.
+		/// </summary>
+		public float Run(float seconds, float step, Predicate<Pinball> until)
+		{
 			float time = 0.0f;
-			for (; time < seconds && (until == null || !until(Pinball)); time += 0.005f)
-				Pinball.Update(0.005f);
+			for (; time < seconds && (until == null || !until(Pinball)); time += step)
+				Pinball.Update(step);
 			return time;
 		}
 

@@ -91,20 +91,35 @@ namespace SolriTo.PinballDemo.Tests
 		{
 			using (Game game = Game.Started())
 			{
+				// A short hold: the face, faster than the ball's radius a frame, carries the ball
+				// up the lane and is never left inside it.
 				Ball ball = game.Spawn();
-				game.Run(3, null);
+				game.Run(3, Game.FRAME, null);
 				float restZ = ball.Position.Z;
+				game.Down(Keys.Space);
+				game.Run(0.35f, Game.FRAME, null);
+				game.Up(Keys.Space);
+				game.Run(Game.FRAME, Game.FRAME, null);
+				Assert.True(ball.Velocity.Z < -50);
+				float deepest = 0;
+				game.Run(1, Game.FRAME, delegate { deepest = Math.Max(deepest, ball.Position.Z); return false; });
+				Assert.True(deepest < restZ + 0.05f);
+
+				// A full hold
+				game.Pinball.Balls.RemoveAt(0);
+				ball = game.Spawn();
+				game.Run(3, Game.FRAME, null);
 				Plunger plunger = (Plunger)game.Pinball["Plunger01"];
 				game.Down(Keys.Space);
-				game.Run(1.2f, null);
+				game.Run(1.2f, Game.FRAME, null);
 				Assert.Equal(plunger.Model.Duration, plunger.Model.Time);
 				Assert.True(ball.Position.Z > restZ + 3);
 
 				game.Up(Keys.Space);
-				Assert.Equal(25500UL, game.Score);
-				game.Run(0.02f, null);
+				Assert.Equal(51000UL, game.Score);
+				game.Run(Game.FRAME, Game.FRAME, null);
 				Assert.True(ball.Velocity.Z < -150);
-				game.Run(0.3f, null);
+				game.Run(0.3f, Game.FRAME, null);
 				Assert.True(ball.Position.Z < -10);
 			}
 		}
@@ -118,28 +133,28 @@ namespace SolriTo.PinballDemo.Tests
 				Ball ball = game.Place(-12, 36, new Vector());
 				Vector tip = left.Model.FindMesh("Collision").Vertices[1].TransformedPosition;
 				float restZ = tip.Z;
-				game.Run(0.6f, null);
+				game.Run(0.6f, Game.FRAME, null);
 				game.Down(Keys.Z);
-				game.Run(0.02f, null);
+				game.Run(0.03f, Game.FRAME, null);
 				// Off along the contact normal at power 150, up the table
 				Assert.InRange(ball.Velocity.Length, 145.0f, 155.0f);
 				Assert.True(ball.Velocity.Z < -100);
-				game.Run(0.1f, null);
+				game.Run(0.1f, Game.FRAME, null);
 				Assert.Equal(left.Model.Duration, left.Model.Time);
 				Assert.True(tip.Z < restZ - 5);
 				game.Up(Keys.Z);
-				game.Run(0.2f, null);
+				game.Run(0.2f, Game.FRAME, null);
 				Assert.Equal(0.0f, left.Model.Time);
 
 				// A raised flipper standing still is a wall: the ball only bounces.
 				game.Down(Keys.M);
-				game.Run(0.2f, null);
+				game.Run(0.2f, Game.FRAME, null);
 				Assert.Equal(right.Model.Duration, right.Model.Time);
 				int hits = 0;
 				right.Hit += delegate { hits++; };
 				game.Pinball.Balls.RemoveAt(0);
 				ball = game.Place(6, 30, new Vector(0, 0, 60));
-				game.Run(0.14f, null);
+				game.Run(0.14f, Game.FRAME, null);
 				Assert.Equal(0, hits);
 				Assert.True(ball.Velocity.Z < 0);
 				Assert.True(ball.Velocity.Length < 60);

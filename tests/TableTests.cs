@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using SolriTo.Graphics.Math;
 using SolriTo.Graphics.Modeling;
 using SolriTo.PinballEngine;
@@ -37,15 +38,30 @@ namespace SolriTo.PinballDemo.Tests
 		}
 
 		[Fact]
-		public void AResumedBallRestsOnThePlungerWithoutSinking()
+		public void ABallAtRestNeverSinksAndAWallBouncesASlowHit()
 		{
 			using (Game game = Game.Started())
 			{
+				// On the floor against the plunger's face
 				Ball ball = game.Spawn();
-				game.Run(3, null);
+				game.Run(3, Game.FRAME, null);
 				Assert.InRange(ball.Position.Z, 60.0f, 62.5f);
 				Assert.InRange(ball.Position.Y - Game.Floor(ball.Position.Z), 1.35f, 1.36f);
 				Assert.True(ball.Velocity.Length < 0.01f);
+
+				// Slower than the floor's rest speed, yet the wall turns it back at half its speed
+				game.Pinball.Balls.RemoveAt(0);
+				ball = game.Place(-31, -30, new Vector(-40, 0, 0));
+				game.Run(0.3f, Game.FRAME, null);
+				Assert.InRange(ball.Velocity.X, 18.0f, 21.0f);
+
+				// Held in the corner of a raised flipper, between it, the floor and a guide wall
+				game.Down(Keys.Z);
+				game.Pinball.Balls.RemoveAt(0);
+				ball = game.Place(-20, 30, new Vector());
+				game.Run(10, 0.005f, null);
+				Assert.InRange(ball.Position.Z, 38.0f, 39.0f);
+				Assert.InRange(ball.Position.Y - Game.Floor(ball.Position.Z), 1.35f, 1.36f);
 			}
 		}
 
@@ -152,8 +168,8 @@ namespace SolriTo.PinballDemo.Tests
 					Assert.Equal(0.0f, ball.Velocity.Length);
 					Assert.Equal(1, game.Pinball.Balls.Count);
 				};
-				game.Run(1, delegate(Pinball pinball) { return hits > 0; });
-				game.Run(0.1f, null);
+				game.Run(1, Game.FRAME, delegate(Pinball pinball) { return hits > 0; });
+				game.Run(0.1f, Game.FRAME, null);
 				Assert.Empty(game.Pinball.Balls);
 				Assert.Equal(1, hits);
 				Assert.Equal(125000UL, game.Score);

@@ -17,6 +17,9 @@ namespace SolriTo.PinballEngine
 		// A ball within this squared distance of a sphere's surface touches it; deeper inside it
 		// is passing through.
 		const float SKIN = 0.001f;
+		// Farthest that a moving triangle's corner may stray from the triangle's mean motion
+		// in one step of the sweep against it
+		const float MOVING_STEP = 0.1f;
 
 		float m_radius = 1.0f;
 		Model m_model = null;
@@ -68,14 +71,53 @@ namespace SolriTo.PinballEngine
 		}
 
 		/// <summary>
-		/// Contact with the mesh's triangles, in their current transformed positions.
+		/// Contact with the mesh's triangles while they move over frameTime from their current
+		/// transformed positions to the model's current pose; the contact point is where the
+		/// triangle stands at the contact.
 		/// </summary>
 		public bool CollideWithAnimatedMesh(Mesh mesh, float frameTime, ref float bestTime, ref Vector bestNormal, ref Vector bestPoint)
 		{
 			bool found = false;
 			foreach (Triangle triangle in mesh.Triangles)
-				found |= CollideWithTriangle(mesh.GetTransformedPoints(triangle), frameTime, ref bestTime, ref bestNormal, ref bestPoint);
+				found |= CollideWithMovingTriangle(mesh.GetTransformedPoints(triangle), mesh.GetPosedPoints(triangle), frameTime, ref bestTime, ref bestNormal, ref bestPoint);
 			return found;
+		}
+
+		/// <summary>
+		/// Contact with a triangle whose corners go in straight lines from start to end over
+		/// frameTime. The frame is cut into steps in which the corners stray less than
+		/// MOVING_STEP from their mean motion; in each step the triangle is taken as moving by
+		/// that mean, and the ball is swept against it relative to that motion. A triangle that
+		/// is only translated, or still, takes one exact step.
+		/// </summary>
+		bool CollideWithMovingTriangle(Vector[] start, Vector[] end, float frameTime, ref float bestTime, ref Vector bestNormal, ref Vector bestPoint)
+		{
+			Vector move = m_velocity * frameTime;
+			Vector[] motion = new Vector[3];
+			for (int i = 0; i < 3; i++)
+				motion[i] = end[i] - start[i];
+			Vector mean = (motion[0] + motion[1] + motion[2]) / 3.0f;
+			float stray = 0.0f;
+			for (int i = 0; i < 3; i++)
+				stray = System.Math.Max(stray, (motion[i] - mean).Length);
+			int steps = 1 + (int)(stray / MOVING_STEP);
+
+			for (int step = 0; step < steps; step++)
+			{
+				// The triangle where it stands at the step's start, shifted so that the ball
+				// stands at its own start
+				float from = (float)step / steps;
+				Vector shift = move * from;
+				Vector[] points = new Vector[3];
+				for (int i = 0; i < 3; i++)
+					points[i] = start[i] + motion[i] * from - shift;
+
+				float time = 1.0f;
+				Vector normal = null, point = null;
+				if (CollideWithTriangle(points, (move - mean) / steps, ref time, ref normal, ref point))
+					return Keep((step + time) / steps, normal, point + shift + mean * (time / steps), ref bestTime, ref bestNormal, ref bestPoint);
+			}
+			return false;
 		}
 
 		/// <summary>
@@ -83,7 +125,14 @@ namespace SolriTo.PinballEngine
 		/// </summary>
 		public bool CollideWithTriangle(Vector[] points, float frameTime, ref float bestTime, ref Vector bestNormal, ref Vector bestPoint)
 		{
-			Vector move = m_velocity * frameTime;
+			return CollideWithTriangle(points, m_velocity * frameTime, ref bestTime, ref bestNormal, ref bestPoint);
+		}
+
+		/// <summary>
+		/// Contact with a still triangle while the ball moves by move.
+		/// </summary>
+		bool CollideWithTriangle(Vector[] points, Vector move, ref float bestTime, ref Vector bestNormal, ref Vector bestPoint)
+		{
 			Vector normal = (points[1] - points[0]).Cross(points[2] - points[0]);
 			if (normal.Length == 0.0f)
 				return false;

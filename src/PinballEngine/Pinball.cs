@@ -134,8 +134,9 @@ namespace SolriTo.PinballEngine
 		{
 			ArrayList actedItems = new ArrayList();
 			float timeLeft = timeElapsed;
-			// Slower than this into a surface, the ball stops against it instead of bouncing, so
-			// that a ball resting on the table rolls and never sinks.
+			// Slower into a surface than twice what gravity pushes into it in a frame (this, times
+			// the normal's vertical share), the ball stops against it instead of bouncing, so that
+			// a ball resting on the table rolls and never sinks, while a wall always bounces it.
 			float restSpeed = 2.0f * GRAVITY * timeElapsed;
 
 			for (int contact = 0; contact < MAX_CONTACTS && timeLeft > 0.0f; contact++)
@@ -179,7 +180,13 @@ namespace SolriTo.PinballEngine
 					// tangential part is kept.
 					float normalSpeed = ball.Velocity ^ bestNormal;
 					if (normalSpeed < 0.0f)
-						ball.Velocity -= (normalSpeed > -restSpeed ? 1.0f : 1.0f + RESTITUTION) * normalSpeed * bestNormal;
+						ball.Velocity -= (normalSpeed > -restSpeed * System.Math.Abs(bestNormal.Y) ? 1.0f : 1.0f + RESTITUTION) * normalSpeed * bestNormal;
+
+					// A ball that crept into the surface, by motions too small for the sweep to see,
+					// is set back on it, so that it never sinks.
+					float depth = ball.Radius - ((ball.Position - bestPoint) ^ bestNormal);
+					if (depth > 0.0f)
+						ball.Position.Set(ball.Position + bestNormal * depth);
 				}
 			}
 		}

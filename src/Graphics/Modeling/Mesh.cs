@@ -85,7 +85,7 @@ namespace SolriTo.Graphics.Modeling
 		public void UpdateTransformedVertices()
 		{
 			foreach (Vertex vertex in m_vertices)
-				vertex.TransformedPosition.Set(m_model.GetSkinTransform(vertex.Bone).Transform(vertex.Position));
+				vertex.TransformedPosition.Set(GetPosedPosition(vertex));
 			for (int i = 0; i < m_normals.Length; i++)
 				m_transformedNormals[i].Set(m_model.GetSkinTransform(m_normalBones[i]).TransformNormal(m_normals[i]));
 		}
@@ -99,6 +99,26 @@ namespace SolriTo.Graphics.Modeling
 			for (int i = 0; i < 3; i++)
 				points[i] = m_vertices[triangle.Vertices[i]].TransformedPosition;
 			return points;
+		}
+
+		/// <summary>
+		/// World corners of a triangle in the model's current pose, which the transformed
+		/// vertices take at their next update.
+		/// </summary>
+		public Vector[] GetPosedPoints(Triangle triangle)
+		{
+			Vector[] points = new Vector[3];
+			for (int i = 0; i < 3; i++)
+				points[i] = GetPosedPosition(m_vertices[triangle.Vertices[i]]);
+			return points;
+		}
+
+		/// <summary>
+		/// World position of the vertex in the model's current pose.
+		/// </summary>
+		internal Vector GetPosedPosition(Vertex vertex)
+		{
+			return m_model.GetSkinTransform(vertex.Bone).Transform(vertex.Position);
 		}
 
 		public void UpdateTextureCoordinates()

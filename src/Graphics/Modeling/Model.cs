@@ -67,7 +67,8 @@ namespace SolriTo.Graphics.Modeling
 		}
 
 		/// <summary>
-		/// World box of the meshes' current transformed vertices.
+		/// World box of the meshes' current transformed vertices and of the pose that they move
+		/// to, so that it holds the meshes' motion over a frame.
 		/// </summary>
 		public BoundingBox BoundingBox
 		{
@@ -76,7 +77,10 @@ namespace SolriTo.Graphics.Modeling
 				BoundingBox box = new BoundingBox();
 				foreach (Mesh mesh in m_meshes)
 					foreach (Vertex vertex in mesh.Vertices)
+					{
 						box.Adjust(vertex.TransformedPosition);
+						box.Adjust(mesh.GetPosedPosition(vertex));
+					}
 				return box;
 			}
 		}
