@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using OpenTK;
 using OpenTK.Audio.OpenAL;
 using OpenTK.Graphics.OpenGL;
 using SolriTo.Graphics.Math;
@@ -216,8 +217,10 @@ namespace SolriTo.PinballDemo.Tests
 				{
 					game.Key(Keys.Escape);
 				}
-				catch (System.Reflection.TargetInvocationException)
+				catch (System.Reflection.TargetInvocationException e)
 				{
+					Assert.IsType<NullReferenceException>(e.InnerException);
+					Assert.Contains("FreeRenderDevice", e.InnerException.StackTrace);
 				}
 				Assert.True(game.Form.IsDisposed);
 				Assert.Null(game["m_device"]);
@@ -230,18 +233,21 @@ namespace SolriTo.PinballDemo.Tests
 		{
 			using (Game game = Game.Started())
 			{
-				game.Place(0, 0, new Vector(0, 0, 60));
-				int[] blackPixels = new int[3];
+				// Each view is read back through the light, which the device places through it.
+				Ball ball = game.Place(0, 0, new Vector(0, 0, 60));
 				for (int i = 0; i < 3; i++)
 				{
 					game.Draw();
 					Assert.Equal(ErrorCode.NoError, GL.GetError());
-					blackPixels[i] = CountPixels(0, 0, 800, 600, 0, 0, 0);
+					Vector p = ball.Position;
+					Vector[] eyes = { new Vector(p.X / 2, 65, p.Z / 2 + 30), new Vector(5, 95, 120), p + new Vector(0, 1, 0) };
+					Vector at = i == 2 ? p + new Vector(ball.Velocity.X, 0, ball.Velocity.Z) : p;
+					Vector4 expected = Vector4.Transform(new Vector4(100, 100, 100, 1), Matrix4.LookAt(eyes[i].X, eyes[i].Y, eyes[i].Z, at.X, at.Y, at.Z, 0, 1, 0));
+					float[] light = new float[4];
+					GL.GetLight(LightName.Light0, LightParameter.Position, light);
+					Assert.InRange((new Vector4(light[0], light[1], light[2], light[3]) - expected).Length, 0.0f, 0.01f);
 					game.Key(Keys.V);
 				}
-				Assert.Equal(3, game["m_cameraMode"]);
-				Assert.NotEqual(blackPixels[0], blackPixels[1]);
-				Assert.NotEqual(blackPixels[1], blackPixels[2]);
 
 				// The HUD line, then white debug lines: the velocity, then the octree boxes
 				Assert.True(CountPixels(10, 0, 340, 22, 255, 165, 0) > 50);

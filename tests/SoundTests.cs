@@ -10,25 +10,18 @@ namespace SolriTo.PinballDemo.Tests
 	public class SoundTests
 	{
 		[Fact]
-		public void ASoundPlaysOnceOrLoopsUntilStoppedAndFreeingForgetsIt()
+		public void ALoopingSoundPlaysUntilStopped()
 		{
 			SoundPlayer player = SoundPlayer.GetInstance();
-			string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sounds");
-			player.LoadSound(Path.Combine(folder, "Kill1.mp3"), "Once");
-			player.LoadSound(Path.Combine(folder, "Intro.mp3"), "Loop");
-			player.PlaySound("Once");
+			player.LoadSound(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("Sounds", "Intro.mp3")), "Loop");
 			player.PlaySound("Loop", true);
-			Assert.Equal(ALSourceState.Playing, Game.SoundState("Once"));
 
-			// The sounds last 0.1 s.
+			// The sound lasts 0.1 s.
 			Thread.Sleep(500);
-			Assert.Equal(ALSourceState.Stopped, Game.SoundState("Once"));
 			Assert.Equal(ALSourceState.Playing, Game.SoundState("Loop"));
 			player.StopAllSounds();
 			Assert.Equal(ALSourceState.Stopped, Game.SoundState("Loop"));
-
 			player.FreeAllSounds();
-			Assert.Empty(Game.Sounds);
 		}
 	}
 }

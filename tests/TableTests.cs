@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using SolriTo.Graphics.Math;
 using SolriTo.Graphics.Modeling;
@@ -124,7 +125,7 @@ namespace SolriTo.PinballDemo.Tests
 				first.Position.Y += 0.5f;
 				Ball second = new Ball();
 				second.Radius = 1.35f;
-				second.Model = Ms3dAsciiReader.GetInstance().ReadFile(@"Models\\Ball.txt");
+				second.Model = Ms3dAsciiReader.GetInstance().ReadFile(Path.Combine("Models", "Ball.txt"));
 				second.Position.Set(2.5f, first.Position.Y, -31);
 				second.Velocity = new Vector(0, 0, 300);
 				game.Pinball.Balls.Add(second);

@@ -19,8 +19,6 @@ namespace SolriTo.PinballEngine
 		const float RESTITUTION = 0.5f;
 		// Contacts handled for one ball in one frame
 		const int MAX_CONTACTS = 10;
-		// A longer frame (a stall) is played as this many seconds, so the ball never jumps.
-		const float MAX_FRAME_TIME = 0.05f;
 
 		Model m_model = null;
 		PinballItemCollection m_items = new PinballItemCollection();
@@ -101,7 +99,7 @@ namespace SolriTo.PinballEngine
 		public void Update()
 		{
 			m_counter.Update();
-			Update(System.Math.Min(m_counter.TimeElapsed, MAX_FRAME_TIME));
+			Update(m_counter.TimeElapsed);
 		}
 
 		/// <summary>

@@ -24,7 +24,6 @@ namespace SolriTo.Graphics.Math
 		public float X
 		{
 			get { return m_x; }
-			set { m_x = value; }
 		}
 
 		public float Y
@@ -36,7 +35,6 @@ namespace SolriTo.Graphics.Math
 		public float Z
 		{
 			get { return m_z; }
-			set { m_z = value; }
 		}
 
 		public void Set(float x, float y, float z)

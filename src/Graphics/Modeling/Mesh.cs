@@ -70,7 +70,6 @@ namespace SolriTo.Graphics.Modeling
 		/// </summary>
 		public Matrix TextureTransform
 		{
-			get { return m_textureTransform; }
 			set { m_textureTransform = value; }
 		}
 

@@ -23,7 +23,6 @@ namespace SolriTo.Graphics.Rendering
 		/// </summary>
 		string TexturePath
 		{
-			get;
 			set;
 		}
 
