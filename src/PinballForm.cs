@@ -23,11 +23,6 @@ namespace SolriTo.PinballDemo
 
 		public PinballForm()
 		{
-			// Class styles must be set before the window handle exists, so this runs first in the
-			// constructor; CS_OWNDC gives the window a private device context that the OpenGL
-			// context can keep for its whole life.
-			CreateParams.ClassStyle |= CS_VREDRAW | CS_HREDRAW | CS_OWNDC;
-
 			// With UserPaint, Opaque and AllPaintingInWmPaint, Windows never erases the
 			// background, so the GL frame is the only thing drawn and no flicker appears between
 			// frames.
@@ -142,6 +137,22 @@ namespace SolriTo.PinballDemo
 			Paint += new PaintEventHandler(PinballForm_Paint);
 			KeyDown += new KeyEventHandler(PinballForm_KeyDown);
 			KeyUp += new KeyEventHandler(PinballForm_KeyUp);
+		}
+
+		/// <summary>
+		/// Paramètres de création de la fenêtre.
+		/// </summary>
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				// Each get builds new parameters, which the window handle is created from; CS_OWNDC
+				// gives the window a private device context that the OpenGL context can keep for
+				// its whole life.
+				CreateParams createParams = base.CreateParams;
+				createParams.ClassStyle |= CS_VREDRAW | CS_HREDRAW | CS_OWNDC;
+				return createParams;
+			}
 		}
 
 		/// <summary>
@@ -819,7 +830,10 @@ namespace SolriTo.PinballDemo
 
 			// Enlever les meshes de la balle
 			foreach (Mesh mesh in m_pinball.Balls[0].Model.Meshes)
+			{
+				m_device.FreeCompiledMesh((ICompiledMesh)m_meshes[mesh]);
 				m_meshes.Remove(mesh);
+			}
 			
 			// Supprimer la balle
 			if (remove)
