@@ -714,11 +714,6 @@ namespace SolriTo.PinballDemo
 					// Coordinates are rebuilt every frame, after the transform is set and before
 					// the mesh is drawn.
 					mesh.UpdateTextureCoordinates();
-
-					// Calculer la boîte englobante des coordonnées de texture transformées
-					BoundingBox texBox = new BoundingBox();
-					for (int i = 0; i < mesh.Vertices.Length; i++)
-						texBox.Adjust(mesh.Vertices[i].TransformedTextureCoordinates);
 				}
 			}
 		}
