@@ -961,8 +961,8 @@ namespace SolriTo.PinballDemo
 			// Évènements valides lorsque le menu n'est pas en fonction
             if (!m_menu)
 			{
-				// A key released after the game returned to the menu is ignored, so a flipper or
-				// plunger pressed during play may stay pressed until the next game.
+				// A key released after the game returned to the menu is ignored; the next game
+				// builds new flippers and a new plunger, at rest.
 				switch(e.KeyCode)
 				{
 					// Flipper de gauche
