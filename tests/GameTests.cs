@@ -11,7 +11,7 @@ using Xunit;
 namespace SolriTo.PinballDemo.Tests
 {
 	/// <summary>
-	/// The jobs of the game, played through PinballForm's keys and redraw path.
+	/// What the game does, played through PinballForm's keys and redraw path.
 	/// </summary>
 	public class GameTests
 	{
